@@ -51,6 +51,7 @@ namespace Brarovo.Front.Api.CloseSessionPlugin.Properties
         
         [global::System.Configuration.UserScopedSettingAttribute()]
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+        [global::System.Configuration.DefaultSettingValueAttribute("")]
         public System.DateTime close_time
         {
             get
