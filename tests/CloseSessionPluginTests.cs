@@ -9,6 +9,8 @@ using Brarovo.Front.Api.Data.Device;
 using Brarovo.Front.Api.Data.Orders;
 using Brarovo.Front.Api.Data.Payments;
 using Brarovo.Front.Api.Data.Security;
+using Microsoft.Extensions.DependencyInjection;
+using Microsoft.Extensions.Hosting;
 using Xunit;
 
 // PluginContext, Settings and the SessionChecker singleton are process-wide.
@@ -60,6 +62,10 @@ namespace Tests
             Assert.All(state.Users, a => Assert.False(a.IsSessionOpen));
             Assert.Null(state.CashRegisters[0].Session);
             Assert.Equal(DateTime.Today.AddDays(1), Settings.Default.close_time);
+
+            // The DI host runs the plug-in's own SessionChecker, not a second one.
+            Assert.Contains(SessionChecker.Instance, DIContainer.Instance.ServiceHost.Services.GetServices<IHostedService>());
+            DIContainer.Instance.Dispose();
         }
 
         [Fact]

@@ -15,6 +15,8 @@ using Brarovo.Front.Api.Extensions;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading;
+using System.Threading.Tasks;
+using Microsoft.Extensions.Hosting;
 using Newtonsoft.Json;
 
 namespace Brarovo.Front.Api.CloseSessionPlugin
@@ -49,7 +51,7 @@ namespace Brarovo.Front.Api.CloseSessionPlugin
             }
         }
     }
-    public class SessionChecker : IDisposable
+    public class SessionChecker : IDisposable, IHostedService
     {
         private static SessionChecker _instance;
         private Timer timer;
@@ -59,6 +61,18 @@ namespace Brarovo.Front.Api.CloseSessionPlugin
         public void Dispose()
         {
             timer?.Dispose();
+        }
+
+        public Task StartAsync(CancellationToken cancellationToken)
+        {
+            Start();
+            return Task.CompletedTask;
+        }
+
+        public Task StopAsync(CancellationToken cancellationToken)
+        {
+            Dispose();
+            return Task.CompletedTask;
         }
 
         public object lock_object = new object();

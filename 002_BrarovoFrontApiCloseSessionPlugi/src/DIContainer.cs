@@ -28,7 +28,7 @@ namespace Brarovo.Front.Api.CloseSessionPlugin
 
         private static void RegisterServices(HostBuilderContext context, IServiceCollection services)
         {
-            services.AddHostedService<SessionChecker>();
+            services.AddHostedService(_ => SessionChecker.Instance);
         }
 
         public T GetService<T>()
